@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class IconFont : MonoBehaviour
+{
+    Text text;
+
+    void Start()
+    {
+        text = GetComponent<Text>();
+        // Sets the icon glyph from a fixed string on start.
+        text.text = "&#xe601";
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace LORVIVIO.Economy
+{
+	public class Localization
+	{
+		public Localization()
+		{
+		}
+	}
+
+
+}
