@@ -1,5 +1,4 @@
 using UnityEngine;
-using Stores;
 using LORVIVIO.Economy;
 
 public class EarnDiamonds : MonoBehaviour {

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using LORVIVIO.Economy;
-using Soomla.Store;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -46,7 +46,7 @@ public class GameController : MonoBehaviour
 	}
 	private void Start()
 	{
-		this.Gamestate = GameStates.Start;
+		this.Gamestate = GameStates.MainMenu;
 		if (GameController.OnGameStart != null)
 		{
 			GameController.OnGameStart();

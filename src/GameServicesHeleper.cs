@@ -1,9 +1,7 @@
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 /// <summary>
 /// Static wrapper over Google Play Games for sign-in, leaderboard and achievements; socialLogged
 /// holds the last sign-in result.
@@ -167,5 +165,6 @@ public class GameServicesHeleper
 		{
 			return;
 		}
+		PlayGamesPlatform.Instance.ReportProgress(achievementID, 100.0, null);
 	}
 }

@@ -353,12 +353,10 @@ public class GuiController : MonoBehaviour
     {
         TutorialGUI.SetActive(true);
 
-        // Fades the GameOverGUI texts, not TutorialGUI's; GameOverGUI is inactive after
-        // HideAllGUI, so this may find no texts.
-        foreach (Text t in GameOverGUI.GetComponentsInChildren<Text>())
+        foreach (Text t in TutorialGUI.GetComponentsInChildren<Text>())
             t.CrossFadeAlpha(0, 0, false);
 
-        foreach (Text t in GameOverGUI.GetComponentsInChildren<Text>())
+        foreach (Text t in TutorialGUI.GetComponentsInChildren<Text>())
         {
             yield return new WaitForSeconds(0.2f);
             t.CrossFadeAlpha(1, 0.6f, false);

@@ -91,7 +91,7 @@ public class SfxManager : MonoBehaviour {
 
 	public void PlayBallSwitch()
 	{
-		PlayClip (ballMoveClip, ballSwitchVolume, ballSwitchPitch);
+		PlayClip (ballSwitchClip, ballSwitchVolume, ballSwitchPitch);
 	}
 
 	public void PlayUnlockBall()

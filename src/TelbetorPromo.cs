@@ -18,17 +18,18 @@ public class TelbetorPromo  {
 
     public static void FetchTelbetorSquare()
     {
-        
+        TelbetorPromotionAndroid.Call("fetchSquare");
     }
 
     public static void ShowTelbetorSquare(float positionX, float positionY)
     {
         Debug.Log("Unity Show Telbetor Square");
+        TelbetorPromotionAndroid.Call("showSquare", positionX, positionY);
     }
 
     public static void RemoveTelbetorSquare()
     {
-
+        TelbetorPromotionAndroid.Call("removeSquare");
     }
 }
 
@@ -36,9 +37,14 @@ internal class TelbetorPromotionAndroid
 {
     public static void Show()
     {
+        Call("showPromotion");
+    }
+
+    public static void Call(string method, params object[] args)
+    {
         using (AndroidJavaClass unity3DHelperClass = new AndroidJavaClass("com.telbetor.promotion.Unity3d.Unity3dHelper"))
         {
-            unity3DHelperClass.CallStatic("showPromotion");
+            unity3DHelperClass.CallStatic(method, args);
         }
     }
 }

@@ -142,10 +142,7 @@ public class TileManager : MonoBehaviour
         if (tileControllers.Where(tc => tc.z == nextPosZ && tc.x == nextPosX && tc.gameObject.activeSelf).Count() == 0 && checkIfAvailable1(nextPosX, nextPosZ))
         {
             int nPX = nextPosX - 1, nPZ = nextPosZ - 1, nPZ2 = nextPosZ, nPZ3 = nextPosZ + 1;
-            // The last clause alone tests activeSelf, so an inactive pooled tile still sitting at
-            // nPZ or nPZ2 blocks this direction while one at nPZ3 does not; the same grouping
-            // repeats for the other three directions.
-            if (tileControllers.Where(tc => (tc.x == nPX && tc.z == nPZ) || (tc.x == nPX && tc.z == nPZ2) || (tc.x == nPX && tc.z == nPZ3 && tc.gameObject.activeSelf)).Count() == 0)
+            if (tileControllers.Where(tc => (tc.x == nPX && tc.z == nPZ && tc.gameObject.activeSelf) || (tc.x == nPX && tc.z == nPZ2 && tc.gameObject.activeSelf) || (tc.x == nPX && tc.z == nPZ3 && tc.gameObject.activeSelf)).Count() == 0)
             {
                 if (checkIfAvailable10(nextPosX, nextPosZ) && checkIfAvailable10(nextPosX - 1, nextPosZ))
                     available.Add(1);
@@ -156,7 +153,7 @@ public class TileManager : MonoBehaviour
         if (tileControllers.Where(tc => tc.z == nextPosZ && tc.x == nextPosX && tc.gameObject.activeSelf).Count() == 0 && checkIfAvailable1(nextPosX, nextPosZ))
         {
             int nPX = nextPosX + 1, nPZ = nextPosZ - 1, nPZ2 = nextPosZ, nPZ3 = nextPosZ + 1;
-            if (tileControllers.Where(tc => (tc.x == nPX && tc.z == nPZ) || (tc.x == nPX && tc.z == nPZ2) || (tc.x == nPX && tc.z == nPZ3 && tc.gameObject.activeSelf)).Count() == 0)
+            if (tileControllers.Where(tc => (tc.x == nPX && tc.z == nPZ && tc.gameObject.activeSelf) || (tc.x == nPX && tc.z == nPZ2 && tc.gameObject.activeSelf) || (tc.x == nPX && tc.z == nPZ3 && tc.gameObject.activeSelf)).Count() == 0)
             {
                 if (checkIfAvailable10(nextPosX, nextPosZ) && checkIfAvailable10(nextPosX + 1, nextPosZ))
                     available.Add(3);
@@ -167,7 +164,7 @@ public class TileManager : MonoBehaviour
         if (tileControllers.Where(tc => tc.z == nextPosZ && tc.x == nextPosX && tc.gameObject.activeSelf).Count() == 0 && checkIfAvailable1(nextPosX, nextPosZ))
         {
             int nPZ = nextPosZ + 1, nPX = nextPosX - 1, nPX2 = nextPosX, nPX3 = nextPosX + 1;
-            if (tileControllers.Where(tc => (tc.x == nPX && tc.z == nPZ) || (tc.x == nPX2 && tc.z == nPZ) || (tc.x == nPX3 && tc.z == nPZ && tc.gameObject.activeSelf)).Count() == 0)
+            if (tileControllers.Where(tc => (tc.x == nPX && tc.z == nPZ && tc.gameObject.activeSelf) || (tc.x == nPX2 && tc.z == nPZ && tc.gameObject.activeSelf) || (tc.x == nPX3 && tc.z == nPZ && tc.gameObject.activeSelf)).Count() == 0)
             {
                 if (checkIfAvailable10(nextPosX, nextPosZ) && checkIfAvailable10(nextPosX, nextPosZ + 1))
                     available.Add(2);
@@ -178,7 +175,7 @@ public class TileManager : MonoBehaviour
         if (tileControllers.Where(tc => tc.z == nextPosZ && tc.x == nextPosX && tc.gameObject.activeSelf).Count() == 0 && checkIfAvailable1(nextPosX, nextPosZ))
         {
             int nPZ = nextPosZ - 1, nPX = nextPosX - 1, nPX2 = nextPosX, nPX3 = nextPosX + 1;
-            if (tileControllers.Where(tc => (tc.x == nPX && tc.z == nPZ) || (tc.x == nPX2 && tc.z == nPZ) || (tc.x == nPX3 && tc.z == nPZ && tc.gameObject.activeSelf)).Count() == 0)
+            if (tileControllers.Where(tc => (tc.x == nPX && tc.z == nPZ && tc.gameObject.activeSelf) || (tc.x == nPX2 && tc.z == nPZ && tc.gameObject.activeSelf) || (tc.x == nPX3 && tc.z == nPZ && tc.gameObject.activeSelf)).Count() == 0)
             {
                 if (checkIfAvailable10(nextPosX, nextPosZ) && checkIfAvailable10(nextPosX, nextPosZ - 1))
                     available.Add(4);

@@ -1,0 +1,7 @@
+public enum GameStates
+{
+    MainMenu,
+    Tutorial,
+    Play,
+    GameOver
+}

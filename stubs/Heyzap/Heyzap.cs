@@ -1,0 +1,163 @@
+// Stand-in for the Heyzap ads SDK (namespace Heyzap): ads are "available" after Fetch until shown; nothing is displayed.
+using System;
+using UnityEngine;
+
+namespace Heyzap
+{
+    public static class HeyzapAds
+    {
+        public const int FLAG_NO_OPTIONS = 0;
+
+        public static void Start(string publisherId, int flags)
+        {
+            Engine.Print("Heyzap: Start publisherId=" + publisherId + " flags=" + flags);
+        }
+
+        public static void ShowMediationTestSuite()
+        {
+            Engine.Print("Heyzap: ShowMediationTestSuite");
+        }
+    }
+
+    /// <summary>Shared state of one full-screen ad kind (interstitial or rewarded).</summary>
+    internal sealed class HZAdSlot
+    {
+        private const float ShowSeconds = 2f;
+        private readonly string kind;
+        private readonly bool rewarded;
+        private bool available;
+
+        internal HZAdSlot(string kind, bool rewarded)
+        {
+            this.kind = kind;
+            this.rewarded = rewarded;
+        }
+
+        internal void Fetch()
+        {
+            available = true;
+            Engine.Print("Heyzap: " + kind + " Fetch");
+        }
+
+        internal bool IsAvailable()
+        {
+            Engine.Print("Heyzap: " + kind + " IsAvailable=" + available);
+            return available;
+        }
+
+        /// <summary>tell(adState) forwards a state to whatever listener is set when the state happens.</summary>
+        internal void Show(Action<string> tell)
+        {
+            if (!available)
+            {
+                Engine.Print("Heyzap: " + kind + " Show -> failed (nothing fetched)");
+                tell("failed");
+                return;
+            }
+            available = false;
+            Engine.Print("Heyzap: " + kind + " Show");
+            tell("show");
+            Engine.Post(() =>
+            {
+                if (rewarded)
+                {
+                    tell("incentivized_result_complete");
+                }
+                tell("hide");
+            }, ShowSeconds);
+        }
+    }
+
+    public static class HZInterstitialAd
+    {
+        public delegate void AdDisplayListener(string adState, string adTag);
+
+        private static readonly HZAdSlot slot = new HZAdSlot("Interstitial", false);
+        private static AdDisplayListener listener;
+
+        public static void Fetch()
+        {
+            slot.Fetch();
+        }
+
+        public static bool IsAvailable()
+        {
+            return slot.IsAvailable();
+        }
+
+        public static void Show()
+        {
+            slot.Show(state =>
+            {
+                if (listener != null)
+                {
+                    listener(state, "default");
+                }
+            });
+        }
+
+        public static void SetDisplayListener(AdDisplayListener displayListener)
+        {
+            listener = displayListener;
+            Engine.Print("Heyzap: Interstitial SetDisplayListener");
+        }
+    }
+
+    public static class HZIncentivizedAd
+    {
+        public delegate void AdDisplayListener(string adState, string adTag);
+
+        private static readonly HZAdSlot slot = new HZAdSlot("Incentivized", true);
+        private static AdDisplayListener listener;
+
+        public static void Fetch()
+        {
+            slot.Fetch();
+        }
+
+        public static bool IsAvailable()
+        {
+            return slot.IsAvailable();
+        }
+
+        public static void Show()
+        {
+            slot.Show(state =>
+            {
+                if (listener != null)
+                {
+                    listener(state, "default");
+                }
+            });
+        }
+
+        public static void SetDisplayListener(AdDisplayListener displayListener)
+        {
+            listener = displayListener;
+            Engine.Print("Heyzap: Incentivized SetDisplayListener");
+        }
+    }
+
+    public class HZBannerShowOptions
+    {
+        public string Position;
+    }
+
+    public static class HZBannerAd
+    {
+        /// <summary>True between ShowWithOptions and Hide.</summary>
+        public static bool IsShowing { get; private set; }
+
+        public static void ShowWithOptions(HZBannerShowOptions options)
+        {
+            IsShowing = true;
+            Engine.Print("Heyzap: Banner ShowWithOptions position=" + (options == null ? "" : options.Position));
+        }
+
+        public static void Hide()
+        {
+            IsShowing = false;
+            Engine.Print("Heyzap: Banner Hide");
+        }
+    }
+}
