@@ -25,7 +25,9 @@ public static class Program
                 continue;
             if (words[0] == "quit")
                 break;
-            Console.WriteLine(Run(words));
+            string said = Run(words);
+            if (said.Length > 0)
+                Console.WriteLine(said);
         }
         if (!Engine.Quitting)
             Application.Quit();
