@@ -14,6 +14,9 @@ public static class Program
     public static void Main()
     {
         Application.persistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "data");
+        // A phone always has a language; a machine without one plays as an English one.
+        if (CultureInfo.CurrentUICulture.Name == "")
+            CultureInfo.CurrentUICulture = new CultureInfo("en-US");
         Scenes.Register();
         Engine.LoadScene(0);
         Console.WriteLine("commands: wait S | tap [X Y] | drag X1 X2 | click NAME | back | screen | quit");

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.UI;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -19,6 +21,7 @@ namespace Game.Tests
         protected GameTest()
         {
             NewProcess();
+            CultureInfo.CurrentUICulture = new CultureInfo("en-US");
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             PlayerPrefs.Reload();
             PlayerPrefs.DeleteAll();
@@ -67,6 +70,27 @@ namespace Game.Tests
             NewProcess();
             PlayerPrefs.Reload();
             StartGame();
+        }
+
+        /// <summary>
+        /// Plays a run (with points given on the way) until it falls off, and waits for the game-over panel.
+        /// </summary>
+        protected static void RunToGameOver(int points = 0)
+        {
+            Program.Click("Play");
+            Program.Tap(540, 960);
+            if (points > 0)
+                GameController.Instance.GivePoints(points);
+            Program.Wait(5);
+        }
+
+        /// <summary>
+        /// The promo button that the game-over panel shows, or null.
+        /// </summary>
+        protected static string Promo()
+        {
+            string[] promos = { "EarnDiamonds", "PromoShare", "FreeGift", "UnlockCharacter" };
+            return UnityEngine.Object.FindObjectsOfType<Button>().Select(b => b.name).FirstOrDefault(promos.Contains);
         }
 
         protected static T Find<T>(string name) where T : Component

@@ -41,7 +41,6 @@ namespace Heyzap
 
         internal bool IsAvailable()
         {
-            Engine.Print("Heyzap: " + kind + " IsAvailable=" + available);
             return available;
         }
 

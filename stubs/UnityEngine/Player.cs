@@ -54,7 +54,16 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate = -1;
-        public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-data");
+        static string dataPath = Path.Combine(Path.GetTempPath(), "game-data");
+
+        /// <summary>
+        /// Set by the host; the folder is there whenever it is asked for.
+        /// </summary>
+        public static string persistentDataPath
+        {
+            get { return Directory.CreateDirectory(dataPath).FullName; }
+            set { dataPath = value; }
+        }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         public static SystemLanguage systemLanguage
