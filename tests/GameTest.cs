@@ -93,6 +93,14 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectsOfType<Button>().Select(b => b.name).FirstOrDefault(promos.Contains);
         }
 
+        /// <summary>
+        /// The effects playing from the pool.
+        /// </summary>
+        protected static string[] Sounds()
+        {
+            return AudioSourcePoolManager.Instance.GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name).ToArray();
+        }
+
         protected static T Find<T>(string name) where T : Component
         {
             return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);

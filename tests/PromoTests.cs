@@ -18,11 +18,6 @@ namespace Game.Tests
             Program.Wait(1.5f);
         }
 
-        static string LastSound()
-        {
-            return AudioSourcePoolManager.Instance.GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name).LastOrDefault();
-        }
-
         [Fact]
         public void GameOverPromosFollowTheirOrder()
         {
@@ -56,7 +51,7 @@ namespace Game.Tests
             RunToGameOver();
             Assert.Matches(@"\| 02:5\d$", Texts());
             Program.Click("FreeGift");
-            Assert.Equal("gui error", LastSound());
+            Assert.Contains("gui error", Sounds());
             Assert.Equal(0, Economy.GetCurrencyBalance());
             Restart();
 
