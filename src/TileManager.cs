@@ -494,8 +494,8 @@ public class TileManager : MonoBehaviour
 
     public int GetTileNumber(int x, int y)
     {
-        var last = tileControllers.Where(t => t.x == x && t.z == y).FirstOrDefault();
-        // Returns 0 when no pooled tile sits at (x, y); since real numbers start at 1, 0 means
+        var last = tileControllers.Where(t => t.x == x && t.z == y && t.gameObject.activeSelf).FirstOrDefault();
+        // Returns 0 when no tile on the path sits at (x, y); since real numbers start at 1, 0 means
         // empty.
         if (last == null) return 0;
         return last.tileNumber;
