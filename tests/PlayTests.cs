@@ -41,6 +41,7 @@ namespace Game.Tests
             StartGame();
             Program.Click("Play");
             Assert.Equal(GameStates.Tutorial, Game.Gamestate);
+            Assert.DoesNotContain("tap to turn", Texts());
             Program.Wait(1);
             Assert.Contains("tap to turn", Texts());
             Assert.Equal(0, Ball.transform.position.z, 1);
@@ -89,6 +90,24 @@ namespace Game.Tests
             Program.Wait(2);
             Assert.False(first.gameObject.activeSelf);
             Assert.Equal(0, risen.child.transform.position.y + 2, 1);
+        }
+
+        [Fact]
+        public void RecycledTilesDoNotBlockTheWayThePathGrows()
+        {
+            StartGame();
+            var grown = new System.Collections.Generic.HashSet<Vector3>();
+            for (int seed = 0; seed < 12; seed++)
+            {
+                Random.InitState(seed);
+                Engine.LoadScene(1);
+                Program.Step();
+                for (int n = 1; n < 17; n++)
+                    TileManager.Instance.TileByNumber(n).SetUp();
+                TileManager.Instance.NextNewAlg();
+                grown.Add(TileManager.Instance.TileByNumber(18).transform.position);
+            }
+            Assert.Contains(new Vector3(0, 0, -3), grown);
         }
 
         [Fact]
