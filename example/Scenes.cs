@@ -60,6 +60,13 @@ public static class Scenes
         return label;
     }
 
+    static Text Label<T>(string name, Transform parent) where T : Component
+    {
+        Text label = Label(name, parent);
+        label.gameObject.AddComponent<T>();
+        return label;
+    }
+
     static Button Btn(string name, Transform parent, Rect rect, params UnityAction[] onClick)
     {
         GameObject go = Obj(name, parent);
@@ -186,18 +193,12 @@ public static class Scenes
         gui.StartGUI = Obj("StartGUI", c);
         Transform start = gui.StartGUI.transform;
         Text title = Label("Title", start, "", "Title");
-        Text best = Label("BestScore", start);
-        best.gameObject.AddComponent<BestScore>();
-        Text menuDiamonds = Label("DiamondsCount", start);
-        menuDiamonds.gameObject.AddComponent<DiamondsCount>();
-        gui.startTextFadeIn = new[] { title, best, menuDiamonds };
+        gui.startTextFadeIn = new[] { title, Label<BestScore>("BestScore", start), Label<DiamondsCount>("DiamondsCount", start) };
         GameObject play = Btn("Play", start, new Rect(340, 860, 400, 200), () => GameController.Instance.PlayOrTutorial()).gameObject;
         play.AddComponent<StartButton>();
         gui.StartBottomButtons = Obj("StartBottomButtons", start);
         Transform sb = gui.StartBottomButtons.transform;
-        Btn("Balls", sb, Bottom(0), gui.PlayButtonTouch, gui.LaunchBallSelect);
-        Btn("Leaderboards", sb, Bottom(1), gui.PlayButtonTouch, gui.ShowLeaderboards);
-        Btn("Rate", sb, Bottom(2), gui.PlayButtonTouch, gui.Rate);
+        MenuButtons(gui, sb);
         Btn("Facebook", sb, Bottom(3), gui.PlayButtonTouch, gui.Facebook);
         Sprite soundOn = Art("sound on"), soundOff = Art("sound off");
         foreach (bool isMusic in new[] { false, true })
@@ -214,7 +215,7 @@ public static class Scenes
         Btn("AdTest", start, new Rect(960, 1800, 120, 120), gui.AdTest);
 
         gui.PlayGUI = Obj("PlayGUI", c, false);
-        Label("Points", gui.PlayGUI.transform).gameObject.AddComponent<PointsText>();
+        Label<PointsText>("Points", gui.PlayGUI.transform);
 
         gui.TutorialGUI = Obj("TutorialGUI", c, false);
         Label("TapToTurn", gui.TutorialGUI.transform, "", "TapToTurn");
@@ -227,13 +228,7 @@ public static class Scenes
         gui.GameOverGUI = Obj("GameOverGUI", c, false);
         Transform over = gui.GameOverGUI.transform;
         Text gameOver = Label("GameOver", over, "", "GameOver");
-        Text score = Label("Score", over);
-        score.gameObject.AddComponent<PointsText>();
-        Text overBest = Label("BestScore", over);
-        overBest.gameObject.AddComponent<BestScore>();
-        Text overDiamonds = Label("DiamondsCount", over);
-        overDiamonds.gameObject.AddComponent<DiamondsCount>();
-        gui.gameoverTextFadeIn = new[] { gameOver, score, overBest, overDiamonds };
+        gui.gameoverTextFadeIn = new[] { gameOver, Label<PointsText>("Score", over), Label<BestScore>("BestScore", over), Label<DiamondsCount>("DiamondsCount", over) };
         gui.EarnDiamondsButton = Promo("EarnDiamonds", over, "EarnDiamonds", gui.ShowRewordedAd);
         gui.EarnDiamondsButton.AddComponent<EarnDiamonds>();
         gui.PromoShareButton = Promo("PromoShare", over, "PromoShare", gui.PromoShare);
@@ -244,9 +239,7 @@ public static class Scenes
         gui.FreeGiftButton.GetComponent<Button>().onClick.AddListener(gift.CollectGift);
         gui.GameOverBottomButtons = Obj("GameOverBottomButtons", over);
         Transform gb = gui.GameOverBottomButtons.transform;
-        Btn("Balls", gb, Bottom(0), gui.PlayButtonTouch, gui.LaunchBallSelect);
-        Btn("Leaderboards", gb, Bottom(1), gui.PlayButtonTouch, gui.ShowLeaderboards);
-        Btn("Rate", gb, Bottom(2), gui.PlayButtonTouch, gui.Rate);
+        MenuButtons(gui, gb);
         Btn("Share", gb, Bottom(3), gui.PlayButtonTouch, gui.Share);
 
         gui.ScreenShotGUI = Obj("ScreenShotGUI", c, false);
@@ -261,6 +254,16 @@ public static class Scenes
             points.textObjects[i] = Obj("PlusFive", points.transform);
             Label("Text", points.textObjects[i].transform, "+5");
         }
+    }
+
+    /// <summary>
+    /// The bottom buttons that the menu and the game-over panel share.
+    /// </summary>
+    static void MenuButtons(GuiController gui, Transform parent)
+    {
+        Btn("Balls", parent, Bottom(0), gui.PlayButtonTouch, gui.LaunchBallSelect);
+        Btn("Leaderboards", parent, Bottom(1), gui.PlayButtonTouch, gui.ShowLeaderboards);
+        Btn("Rate", parent, Bottom(2), gui.PlayButtonTouch, gui.Rate);
     }
 
     static GameObject Promo(string name, Transform parent, string localizedKey, UnityAction onClick)
@@ -307,7 +310,7 @@ public static class Scenes
         Btn("Restore", c, Bottom(1), shop.PlayButtonTouch, shop.RestorePurchases);
         Text balls = Label("BallsCount", c);
         balls.gameObject.AddComponent<BallsCount>().text = balls;
-        Label("DiamondsCount", c).gameObject.AddComponent<DiamondsCount>();
+        Label<DiamondsCount>("DiamondsCount", c);
 
         for (int i = 0; i < Economy.ITEM_IDs.Count; i++)
         {

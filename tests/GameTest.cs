@@ -73,12 +73,20 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Presses Play and taps through the tutorial.
+        /// </summary>
+        protected static void Play()
+        {
+            Program.Click("Play");
+            Program.Tap(540, 960);
+        }
+
+        /// <summary>
         /// Plays a run (with points given on the way) until it falls off, and waits for the game-over panel.
         /// </summary>
         protected static void RunToGameOver(int points = 0)
         {
-            Program.Click("Play");
-            Program.Tap(540, 960);
+            Play();
             if (points > 0)
                 GameController.Instance.GivePoints(points);
             Program.Wait(5);

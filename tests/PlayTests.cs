@@ -80,8 +80,7 @@ namespace Game.Tests
             Assert.Equal(50, Object.FindObjectsOfType<MeshRenderer>().Count(r => r.name.StartsWith("LowTile")));
             TileController first = tiles.First(t => t.tileNumber == 1);
 
-            Program.Click("Play");
-            Program.Tap(540, 960);
+            Play();
             Program.Wait(.5f);
             TileController risen = TileManager.Instance.TileByNumber(18);
             Assert.NotNull(risen);
@@ -114,8 +113,7 @@ namespace Game.Tests
         public void TapsTurnAtTheCornersAndScore()
         {
             StartGame();
-            Program.Click("Play");
-            Program.Tap(540, 960);
+            Play();
             Program.Wait(1.4f);
             Program.Tap(540, 960);
             Program.Wait(1.5f);
@@ -133,8 +131,7 @@ namespace Game.Tests
         public void TwentyPointsSpeedTheBallUp()
         {
             StartGame();
-            Program.Click("Play");
-            Program.Tap(540, 960);
+            Play();
             Game.GivePoints(19);
             Program.Wait(.5f);
             Assert.Equal(2, Ball.speed);
@@ -148,8 +145,7 @@ namespace Game.Tests
         {
             StartGame();
             DiamondOn(0, 2).Show();
-            Program.Click("Play");
-            Program.Tap(540, 960);
+            Play();
             Program.Wait(1.2f);
             Assert.Equal(5, Game.points);
             Assert.Equal(1, Game.diamonds);
@@ -162,8 +158,7 @@ namespace Game.Tests
         {
             StartGame();
             DiamondOn(0, 1).Show();
-            Program.Click("Play");
-            Program.Tap(540, 960);
+            Play();
             Program.Wait(2.5f);
             Assert.Equal(GameStates.GameOver, Game.Gamestate);
             Assert.Equal(5, SoomlaStart.GetBestScore());
@@ -216,8 +211,7 @@ namespace Game.Tests
             Program.Wait(2.1f);
             Program.Run("back");
             Assert.False(Engine.Quitting);
-            Program.Click("Play");
-            Program.Tap(540, 960);
+            Play();
             Program.Run("back");
             Program.Run("back");
             Assert.False(Engine.Quitting);

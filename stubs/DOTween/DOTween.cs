@@ -12,12 +12,12 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear, InQuad, OutQuad, InOutQuad, InOutCubic, InOutCirc, InBack, OutBack
+        InQuad, OutQuad, InOutQuad, InOutCubic, InOutCirc, InBack, OutBack
     }
 
     public enum LoopType
     {
-        Restart, Yoyo
+        Yoyo
     }
 
     /// <summary>Base of every tween: timing, ease and loops. Subclasses read and write the value.</summary>
@@ -27,7 +27,7 @@ namespace DG.Tweening
         internal object target;
         internal Ease ease = Ease.OutQuad;
         internal int loops = 1;
-        internal LoopType loopType = LoopType.Restart;
+        internal LoopType loopType;
         internal float duration;
         internal float elapsed;
         internal bool started;
@@ -62,23 +62,6 @@ namespace DG.Tweening
             int cycle = (int)(elapsed / duration);
             ApplyAt(cycle, (elapsed - cycle * duration) / duration);
             return false;
-        }
-
-        /// <summary>Jumps to the end value (for DOKill(true)); infinite loops cannot complete.</summary>
-        internal void Complete()
-        {
-            try
-            {
-                if (loops >= 0)
-                {
-                    EnsureStarted();
-                    ApplyAt(LastCycle, 1f);
-                }
-            }
-            catch (Exception)
-            {
-                // Safe mode: a failing getter/setter just ends the tween.
-            }
         }
 
         private void EnsureStarted()
@@ -171,7 +154,7 @@ namespace DG.Tweening
         /// <summary>Kills every tween whose id equals the given id; returns how many were killed.</summary>
         public static int Kill(object id)
         {
-            return KillWhere(t => Equals(t.id, id), false);
+            return KillWhere(t => Equals(t.id, id));
         }
 
         internal static Tweener Add(Tweener tween, object target)
@@ -181,17 +164,13 @@ namespace DG.Tweening
             return tween;
         }
 
-        internal static int KillWhere(Predicate<Tween> match, bool complete)
+        internal static int KillWhere(Predicate<Tween> match)
         {
             int count = 0;
             foreach (Tween t in active.Concat(pending).ToArray())
             {
                 if (t.alive && match(t))
                 {
-                    if (complete)
-                    {
-                        t.Complete();
-                    }
                     t.alive = false;
                     count++;
                 }
@@ -290,25 +269,25 @@ namespace DG.Tweening
         public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return Float(target, () => target.position.x, v => target.position = With(target.position, 0, v),
-                endValue, duration, snapping);
+                endValue, duration);
         }
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
             return Float(target, () => target.position.y, v => target.position = With(target.position, 1, v),
-                endValue, duration, snapping);
+                endValue, duration);
         }
 
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
             return Float(target, () => target.localPosition.y, v => target.localPosition = With(target.localPosition, 1, v),
-                endValue, duration, snapping);
+                endValue, duration);
         }
 
-        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration)
         {
             return Float(target, () => target.localPosition.z, v => target.localPosition = With(target.localPosition, 2, v),
-                endValue, duration, snapping);
+                endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -321,13 +300,13 @@ namespace DG.Tweening
         public static Tweener DOFade(this AudioSource target, float endValue, float duration)
         {
             endValue = Mathf.Clamp01(endValue);
-            return Float(target, () => target.volume, v => target.volume = v, endValue, duration, false);
+            return Float(target, () => target.volume, v => target.volume = v, endValue, duration);
         }
 
-        /// <summary>Kills the tweens whose target is this transform (completing them first if asked); returns the count.</summary>
-        public static int DOKill(this Transform target, bool complete = false)
+        /// <summary>Kills the tweens whose target is this transform; returns the count.</summary>
+        public static int DOKill(this Transform target)
         {
-            return DOTween.KillWhere(t => ReferenceEquals(t.target, target), complete);
+            return DOTween.KillWhere(t => ReferenceEquals(t.target, target));
         }
 
         /// <summary>Returns p with one axis (0 = x, 1 = y, 2 = z) replaced by v.</summary>
@@ -336,10 +315,9 @@ namespace DG.Tweening
             return new Vector3(axis == 0 ? v : p.x, axis == 1 ? v : p.y, axis == 2 ? v : p.z);
         }
 
-        private static Tweener Float(object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration, bool snapping)
+        private static Tweener Float(object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            DOSetter<float> write = snapping ? v => setter((float)Math.Round(v)) : setter;
-            return DOTween.Add(new TweenerCore<float>(getter, write, endValue, duration, DOTween.LerpFloat), target);
+            return DOTween.Add(new TweenerCore<float>(getter, setter, endValue, duration, DOTween.LerpFloat), target);
         }
     }
 }

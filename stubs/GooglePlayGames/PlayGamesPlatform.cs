@@ -47,19 +47,11 @@ namespace GooglePlayGames
                 bestScores[board] = score;
             }
             Engine.Print("PlayGames: ReportScore " + score + " to " + board + " (best " + bestScores[board] + ")");
-            if (callback != null)
-            {
-                callback(true);
-            }
         }
 
         public void ReportProgress(string id, double progress, Action<bool> callback)
         {
             Engine.Print("PlayGames: ReportProgress " + id + " " + progress.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            if (callback != null)
-            {
-                callback(true);
-            }
         }
 
         public void ShowLeaderboardUI(string board)

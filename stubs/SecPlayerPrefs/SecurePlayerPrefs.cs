@@ -86,14 +86,9 @@ namespace SecPlayerPrefs
 
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
             int value;
             string text = GetRaw(key);
-            return text != null && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+            return text != null && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
         }
 
         public static void SetFloat(string key, float value)
@@ -103,14 +98,9 @@ namespace SecPlayerPrefs
 
         public static float GetFloat(string key)
         {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
             float value;
             string text = GetRaw(key);
-            return text != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+            return text != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0f;
         }
 
         public static void SetString(string key, string value)
@@ -120,12 +110,7 @@ namespace SecPlayerPrefs
 
         public static string GetString(string key)
         {
-            return GetString(key, "");
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            return GetRaw(key) ?? defaultValue;
+            return GetRaw(key) ?? "";
         }
 
         public static void SetBool(string key, bool value)
@@ -135,13 +120,8 @@ namespace SecPlayerPrefs
 
         public static bool GetBool(string key)
         {
-            return GetBool(key, false);
-        }
-
-        public static bool GetBool(string key, bool defaultValue)
-        {
             string text = GetRaw(key);
-            return text == null ? defaultValue : text == "1";
+            return text == null ? false : text == "1";
         }
 
         public static bool HasKey(string key)

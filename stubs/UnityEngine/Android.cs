@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         protected readonly string className;
 
-        public AndroidJavaObject(string className, params object[] args)
+        public AndroidJavaObject(string className)
         {
             this.className = className;
         }
@@ -59,11 +59,8 @@ namespace UnityEngine
     /// </summary>
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-
         public AndroidJavaProxy(string javaInterface)
         {
-            this.javaInterface = javaInterface;
         }
 
         public virtual AndroidJavaObject Invoke(string methodName, object[] args)

@@ -18,7 +18,6 @@ namespace UnityEngine
         static readonly List<KeyValuePair<float, Action>> posted = new List<KeyValuePair<float, Action>>();
         static readonly Dictionary<int, KeyValuePair<string, Action>> scenes = new Dictionary<int, KeyValuePair<string, Action>>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
-        static readonly List<GameObject> building = new List<GameObject>();
         static bool isBuilding;
         internal static int frameCount;
         internal static float unscaledTime;
@@ -161,7 +160,6 @@ namespace UnityEngine
             frameCount++;
             float dt = seconds * Time.timeScale;
             Time.deltaTime = dt;
-            Time.unscaledDeltaTime = seconds;
             Time.time += dt;
             unscaledTime += seconds;
 

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { VelocityChange }
 
     public abstract class Collider : Component
     {
@@ -23,12 +23,11 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
         internal override void Bounds(out Vector3 min, out Vector3 max)
         {
-            Vector3 c = transform.position + transform.rotation * Vector3.Scale(transform.lossyScale, center);
+            Vector3 c = transform.position;
             Vector3 s = Vector3.Scale(transform.lossyScale, size) / 2;
             Quaternion q = transform.rotation;
             Vector3 ex = q * new Vector3(s.x, 0, 0), ey = q * new Vector3(0, s.y, 0), ez = q * new Vector3(0, 0, s.z);
@@ -40,7 +39,6 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
 
         internal float WorldRadius
@@ -52,13 +50,11 @@ namespace UnityEngine
             }
         }
 
-        internal Vector3 WorldCenter { get { return transform.position + transform.rotation * Vector3.Scale(transform.lossyScale, center); } }
-
         internal override void Bounds(out Vector3 min, out Vector3 max)
         {
             float r = WorldRadius;
-            min = WorldCenter - new Vector3(r, r, r);
-            max = WorldCenter + new Vector3(r, r, r);
+            min = transform.position - new Vector3(r, r, r);
+            max = transform.position + new Vector3(r, r, r);
         }
     }
 
@@ -72,33 +68,22 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public bool useGravity = true;
-        public bool isKinematic;
         internal readonly HashSet<Collider> contacts = new HashSet<Collider>();
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (mode == ForceMode.VelocityChange)
-                velocity += force;
-            else if (mode == ForceMode.Impulse)
-                velocity += force;
-            else
-                velocity += force * Time.deltaTime;
+            velocity += force;
         }
     }
 
     public class Collision
     {
         public GameObject gameObject { get; internal set; }
-        public Collider collider { get; internal set; }
-        public Transform transform { get { return gameObject.transform; } }
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
         public Transform transform { get { return collider.transform; } }
     }
 
@@ -124,10 +109,7 @@ namespace UnityEngine
             List<Collider> all = Colliders();
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
-                if (body.isKinematic)
-                    continue;
-                if (body.useGravity)
-                    body.velocity += new Vector3(0, Gravity * dt, 0);
+                body.velocity += new Vector3(0, Gravity * dt, 0);
                 var sphere = body.GetComponent<SphereCollider>();
                 float r = sphere != null ? sphere.WorldRadius : 0;
                 float bottomBefore = body.transform.position.y - r;
@@ -158,8 +140,8 @@ namespace UnityEngine
                 {
                     body.contacts.Remove(left);
                     if (!left.destroyed)
-                        Engine.Send(left.gameObject, "OnCollisionExit", new Collision { gameObject = body.gameObject, collider = sphere });
-                    Engine.Send(body.gameObject, "OnCollisionExit", new Collision { gameObject = left.gameObject, collider = left });
+                        Engine.Send(left.gameObject, "OnCollisionExit", new Collision { gameObject = body.gameObject });
+                    Engine.Send(body.gameObject, "OnCollisionExit", new Collision { gameObject = left.gameObject });
                 }
                 body.contacts.UnionWith(touching);
             }
@@ -242,7 +224,7 @@ namespace UnityEngine
                 if (miss || inside || tNear > tFar || tNear > best)
                     continue;
                 best = tNear;
-                hitInfo = new RaycastHit { collider = c, distance = tNear, point = ray.origin + ray.direction * tNear };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hitInfo.collider != null;
         }

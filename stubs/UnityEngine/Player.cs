@@ -12,17 +12,15 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale = 1;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended, Canceled }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { Escape }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -49,7 +47,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform { Android, IPhonePlayer, OSXPlayer }
 
-    public enum SystemLanguage { English, French, German, Italian, Polish, Portuguese, Russian, Spanish, Unknown }
+    public enum SystemLanguage { English, Unknown }
 
     public static class Application
     {
@@ -130,26 +128,19 @@ namespace UnityEngine
         static void Set(string key, object value) { Values[key] = JsonSerializer.SerializeToElement(value); }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
 
-        public static int GetInt(string key, int defaultValue = 0)
+        public static int GetInt(string key)
         {
-            return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
+            return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : 0;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0)
+        public static string GetString(string key)
         {
-            return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
+            return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : "";
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
@@ -179,7 +170,6 @@ namespace UnityEngine
         readonly int scene;
         public bool allowSceneActivation = true;
         public float progress { get; private set; }
-        public bool isDone { get; private set; }
 
         internal AsyncOperation(int scene)
         {
@@ -197,7 +187,6 @@ namespace UnityEngine
                 Engine.pendingAsync = null;
                 Engine.LoadScene(scene);
                 progress = 1;
-                isDone = true;
             }
         }
     }
@@ -234,7 +223,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -262,7 +251,7 @@ namespace UnityEngine.SceneManagement
             return Engine.pendingAsync;
         }
 
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Single)
+        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
         {
             return LoadSceneAsync(Engine.SceneIndex(name), mode);
         }

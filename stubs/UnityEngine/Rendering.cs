@@ -16,18 +16,15 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public Shader shader;
         public int renderQueue = 2000;
 
         public Material(Shader shader)
         {
-            this.shader = shader;
             name = shader == null ? "Material" : shader.name;
         }
 
         public Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             renderQueue = source.renderQueue;
             colors = new Dictionary<string, Color>(source.colors);
@@ -44,7 +41,6 @@ namespace UnityEngine
     {
         Material shared;
         bool ownCopy;
-        public bool enabled = true;
 
         public Material sharedMaterial
         {
@@ -156,7 +152,6 @@ namespace UnityEngine
         }
 
         public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         /// <summary>
         /// An orthographic view: the ray starts on the camera plane under the screen point and looks forward.
@@ -173,7 +168,7 @@ namespace UnityEngine
     {
     }
 
-    public enum TextureFormat { RGB24, RGBA32 }
+    public enum TextureFormat { RGB24 }
 
     public class RenderTexture : Object
     {

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 
         public void Invoke()
         {
@@ -45,7 +44,7 @@ namespace UnityEngine.EventSystems
         {
             foreach (UI.Graphic g in FindObjectsOfType<UI.Graphic>())
                 if (g.enabled && g.screenRect.width > 0 && g.screenRect.Contains(eventData.position))
-                    raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
+                    raycastResults.Add(new RaycastResult());
         }
     }
 
@@ -60,7 +59,6 @@ namespace UnityEngine.EventSystems
 
     public struct RaycastResult
     {
-        public GameObject gameObject;
     }
 }
 
