@@ -26,6 +26,8 @@ namespace Heyzap
         private readonly string kind;
         private readonly bool rewarded;
         private bool available;
+        /// <summary>The listener set last; it hears each state when the state happens.</summary>
+        private Action<string, string> listener;
 
         internal HZAdSlot(string kind, bool rewarded)
         {
@@ -44,26 +46,39 @@ namespace Heyzap
             return available;
         }
 
-        /// <summary>tell(adState) forwards a state to whatever listener is set when the state happens.</summary>
-        internal void Show(Action<string> tell)
+        private void Tell(string adState)
+        {
+            if (listener != null)
+            {
+                listener(adState, "default");
+            }
+        }
+
+        internal void Show()
         {
             if (!available)
             {
                 Engine.Print("Heyzap: " + kind + " Show -> failed (nothing fetched)");
-                tell("failed");
+                Tell("failed");
                 return;
             }
             available = false;
             Engine.Print("Heyzap: " + kind + " Show");
-            tell("show");
+            Tell("show");
             Engine.Post(() =>
             {
                 if (rewarded)
                 {
-                    tell("incentivized_result_complete");
+                    Tell("incentivized_result_complete");
                 }
-                tell("hide");
+                Tell("hide");
             }, ShowSeconds);
+        }
+
+        internal void SetDisplayListener(Action<string, string> displayListener)
+        {
+            listener = displayListener;
+            Engine.Print("Heyzap: " + kind + " SetDisplayListener");
         }
     }
 
@@ -72,7 +87,6 @@ namespace Heyzap
         public delegate void AdDisplayListener(string adState, string adTag);
 
         private static readonly HZAdSlot slot = new HZAdSlot("Interstitial", false);
-        private static AdDisplayListener listener;
 
         public static void Fetch()
         {
@@ -86,19 +100,12 @@ namespace Heyzap
 
         public static void Show()
         {
-            slot.Show(state =>
-            {
-                if (listener != null)
-                {
-                    listener(state, "default");
-                }
-            });
+            slot.Show();
         }
 
         public static void SetDisplayListener(AdDisplayListener displayListener)
         {
-            listener = displayListener;
-            Engine.Print("Heyzap: Interstitial SetDisplayListener");
+            slot.SetDisplayListener(displayListener.Invoke);
         }
     }
 
@@ -107,7 +114,6 @@ namespace Heyzap
         public delegate void AdDisplayListener(string adState, string adTag);
 
         private static readonly HZAdSlot slot = new HZAdSlot("Incentivized", true);
-        private static AdDisplayListener listener;
 
         public static void Fetch()
         {
@@ -121,19 +127,12 @@ namespace Heyzap
 
         public static void Show()
         {
-            slot.Show(state =>
-            {
-                if (listener != null)
-                {
-                    listener(state, "default");
-                }
-            });
+            slot.Show();
         }
 
         public static void SetDisplayListener(AdDisplayListener displayListener)
         {
-            listener = displayListener;
-            Engine.Print("Heyzap: Incentivized SetDisplayListener");
+            slot.SetDisplayListener(displayListener.Invoke);
         }
     }
 

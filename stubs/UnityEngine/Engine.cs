@@ -12,7 +12,7 @@ namespace UnityEngine
     public static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<Object> destroyQueue = new List<Object>();
+        internal static readonly List<GameObject> destroyQueue = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<float, Action>> posted = new List<KeyValuePair<float, Action>>();
@@ -218,22 +218,8 @@ namespace UnityEngine
                     co.Advance();
             coroutines.RemoveAll(c => c.done);
 
-            foreach (Object o in destroyQueue.ToList())
-            {
-                if (o is GameObject go)
-                    DestroyNow(go);
-                else if (o is Component c && !c.destroyed)
-                {
-                    if (c is MonoBehaviour mb && mb.awoken)
-                    {
-                        if (mb.enableSent)
-                            Call(mb, "OnDisable");
-                        Call(mb, "OnDestroy");
-                    }
-                    c.destroyed = true;
-                    c.gameObject.components.Remove(c);
-                }
-            }
+            foreach (GameObject go in destroyQueue.ToList())
+                DestroyNow(go);
             destroyQueue.Clear();
 
             if (pendingAsync != null)

@@ -28,7 +28,7 @@ namespace UnityEngine
         /// <summary>
         /// Done at the end of the frame.
         /// </summary>
-        public static void Destroy(Object obj)
+        public static void Destroy(GameObject obj)
         {
             if (obj)
                 Engine.destroyQueue.Add(obj);
