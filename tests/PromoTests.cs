@@ -84,6 +84,12 @@ namespace Game.Tests
             Assert.Equal(1, AudioListener.volume);
             Assert.Equal(30, Economy.GetCurrencyBalance());
             Assert.Contains("+30 DIAMONDS", Texts());
+            for (int run = 0; run < 4; run++)
+            {
+                Restart();
+                RunToGameOver();
+            }
+            Assert.Equal("EarnDiamonds", Promo());
         }
 
         [Fact]

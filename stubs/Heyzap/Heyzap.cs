@@ -1,4 +1,5 @@
 // Stand-in for the Heyzap ads SDK (namespace Heyzap): ads are "available" after Fetch until shown; nothing is displayed.
+// Started with FLAG_NO_OPTIONS, it fetches the next ad of a kind by itself once a shown one hides, as the SDK does.
 using System;
 using UnityEngine;
 
@@ -8,8 +9,12 @@ namespace Heyzap
     {
         public const int FLAG_NO_OPTIONS = 0;
 
+        /// <summary>The flags given to Start; null before it.</summary>
+        internal static int? startFlags;
+
         public static void Start(string publisherId, int flags)
         {
+            startFlags = flags;
             Engine.Print("Heyzap: Start publisherId=" + publisherId + " flags=" + flags);
         }
 
@@ -72,6 +77,10 @@ namespace Heyzap
                     Tell("incentivized_result_complete");
                 }
                 Tell("hide");
+                if (HeyzapAds.startFlags == HeyzapAds.FLAG_NO_OPTIONS)
+                {
+                    Fetch();
+                }
             }, ShowSeconds);
         }
 
