@@ -187,11 +187,11 @@ public class SphereController : MonoBehaviour
     {
         Direction dir = currentDirection;
 
-        // Queued directions equal to the current one are skipped, so each tap is a real turn. With
-        // an empty queue the direction stays the same, but the point and sound still happen.
+        // Queued directions equal to the current one are skipped, so each tap is a real turn. Once
+        // the queue is empty the direction stays the same, but the point and sound still happen.
         if (TileManager.Instance.ballMovingDirections.Count > 0)
         {
-            while (dir == currentDirection)
+            while (dir == currentDirection && TileManager.Instance.ballMovingDirections.Count > 0)
             {
                 dir = TileManager.Instance.ballMovingDirections.Dequeue();
             }

@@ -128,6 +128,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void QuickTapsEachScoreEvenWhenNoOtherTurnIsQueued()
+        {
+            StartGame();
+            Random.InitState(11);
+            Play();
+            for (int tap = 0; tap < 12; tap++)
+                Program.Tap(540, 960);
+            Assert.DoesNotContain(Engine.Output, l => l.StartsWith("Exception"));
+            Assert.Equal(12, Game.points);
+        }
+
+        [Fact]
         public void TwentyPointsSpeedTheBallUp()
         {
             StartGame();
