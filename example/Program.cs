@@ -93,17 +93,18 @@ public static class Program
     }
 
     /// <summary>
-    /// One finger touches the screen and lifts a frame later.
+    /// One finger touches the screen and lifts a frame later; a frame with no touch follows.
     /// </summary>
     public static void Tap(float x, float y)
     {
         Touch(TouchPhase.Began, x, y);
         Touch(TouchPhase.Ended, x, y);
         Engine.Touches = new UnityEngine.Touch[0];
+        Step();
     }
 
     /// <summary>
-    /// One finger moves from x1 to x2 across the screen's middle, then lifts.
+    /// One finger moves from x1 to x2 across the screen's middle, then lifts; a frame with no touch follows.
     /// </summary>
     public static void Drag(float x1, float x2)
     {
@@ -113,6 +114,7 @@ public static class Program
             Touch(TouchPhase.Moved, x1 + (x2 - x1) * i / 10, y);
         Touch(TouchPhase.Ended, x2, y);
         Engine.Touches = new UnityEngine.Touch[0];
+        Step();
     }
 
     /// <summary>
@@ -135,7 +137,7 @@ public static class Program
     {
         var s = new StringBuilder();
         s.AppendLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        var texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.Alpha > .01f && t.text.Length > 0 && t.transform.position.y > -Screen.height);
+        var texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.Alpha > .01f && t.text.Length > 0 && t.transform.position.y > -Screen.height && t.transform.lossyScale.x != 0);
         s.AppendLine("texts: " + string.Join(" | ", texts.Select(t => t.text.Replace("<color=#00000000>$</color>", ""))));
         var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.enabled);
         s.AppendLine("buttons: " + string.Join(", ", buttons.Select(b => b.GetComponent<Image>()?.sprite == null ? b.name : b.name + "(" + b.GetComponent<Image>().sprite.name + ")")));
@@ -145,6 +147,7 @@ public static class Program
             int bx = (int)Math.Round(ball.transform.position.x), bz = (int)Math.Round(ball.transform.position.z);
             var tiles = UnityEngine.Object.FindObjectsOfType<TileController>();
             var diamonds = UnityEngine.Object.FindObjectsOfType<DiamondController>();
+            s.AppendLine("ball: " + ball.GetComponent<Renderer>().sharedMaterial.name);
             s.AppendLine("map (O ball, # tile, * diamond; forward is up):");
             for (int z = bz + 8; z >= bz - 8; z--)
             {

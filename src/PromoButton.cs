@@ -25,6 +25,9 @@ public class PromoButton : MonoBehaviour
     {
         GetComponent<UnityEngine.UI.Button>().enabled = false;
         // The button is disabled first so it cannot be clicked while shrinking.
+        // The idle bounce is stopped, so it does not scale the button back up.
+        StopAllCoroutines();
+        transform.DOKill();
         transform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack);
     }
     private void PromoButtonSetup()

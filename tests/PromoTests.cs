@@ -160,6 +160,7 @@ namespace Game.Tests
             Assert.Equal(40, Economy.GetCurrencyBalance());
             Program.Wait(2.5f);
             Assert.Contains("+40 DIAMONDS", Texts());
+            Assert.DoesNotContain("share for diamonds", Texts());
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's rendering, particle and audio components. Nothing is drawn or heard: they keep
-// the state the game sets, and a screenshot is a real PNG of the blank screen.
+// the state the game sets, an audio source prints the clip it plays, and a screenshot is a real PNG of the blank screen.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -272,10 +272,17 @@ namespace UnityEngine
         bool paused;
         public bool isPlaying { get; private set; }
 
+        void Say(string what)
+        {
+            if (clip != null)
+                Engine.Print("Sound: " + clip.name + what);
+        }
+
         public void Play()
         {
             isPlaying = true;
             paused = false;
+            Say("");
         }
 
         public void Stop()
@@ -286,6 +293,8 @@ namespace UnityEngine
 
         public void Pause()
         {
+            if (isPlaying)
+                Say(" paused");
             paused = isPlaying;
             isPlaying = false;
         }
@@ -293,7 +302,10 @@ namespace UnityEngine
         public void UnPause()
         {
             if (paused)
+            {
                 isPlaying = true;
+                Say(" resumed");
+            }
             paused = false;
         }
     }
