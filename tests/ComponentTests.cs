@@ -116,7 +116,7 @@ namespace Game.Tests
             {
                 camera = new GameObject("Main Camera") { tag = "MainCamera" };
                 camera.AddComponent<Camera>();
-                camera.transform.localEulerAngles = new Vector3(10, 30, 0);
+                camera.transform.localEulerAngles = new Vector3(20, 35, 10);
                 DemoScene demo = new GameObject("Demo").AddComponent<DemoScene>();
                 demo.btn45 = b45 = new GameObject("45").AddComponent<Button>();
                 demo.btn90 = b90 = new GameObject("90").AddComponent<Button>();
@@ -124,9 +124,11 @@ namespace Game.Tests
             Frame();
             b45.onClick.Invoke();
             Assert.Equal(45, camera.transform.localEulerAngles.x, 2);
-            Assert.Equal(30, camera.transform.localEulerAngles.y, 2);
+            Assert.Equal(35, camera.transform.localEulerAngles.y, 2);
             b90.onClick.Invoke();
             Assert.Equal(90, camera.transform.localEulerAngles.x, 2);
+            b45.onClick.Invoke();
+            Assert.Equal(25, camera.transform.localEulerAngles.y, 2);
         }
 
         [Fact]
