@@ -98,12 +98,12 @@ namespace UnityEngine
             get
             {
                 float sinx = 2 * (w * x - y * z);
-                float ex = Math.Abs(sinx) >= 1 ? 90f * Math.Sign(sinx) : (float)Math.Asin(sinx) * Mathf.Rad2Deg;
-                float ey = (float)Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y)) * Mathf.Rad2Deg;
-                float ez = (float)Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z)) * Mathf.Rad2Deg;
                 // At a pitch of ±90° yaw and roll turn about one axis: read back as one yaw with roll 0.
                 if (Math.Abs(sinx) >= .999999f)
                     return new Vector3(Repeat360(90f * Math.Sign(sinx)), Repeat360(2 * (float)Math.Atan2(y, w) * Mathf.Rad2Deg), 0);
+                float ex = (float)Math.Asin(sinx) * Mathf.Rad2Deg;
+                float ey = (float)Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y)) * Mathf.Rad2Deg;
+                float ez = (float)Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z)) * Mathf.Rad2Deg;
                 return new Vector3(Repeat360(ex), Repeat360(ey), Repeat360(ez));
             }
         }
