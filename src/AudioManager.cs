@@ -18,6 +18,7 @@ public class AudioManager : MonoBehaviour {
     [Range (0, 1)] public float backgroundVolume;
 
     private AudioSource musicAudioSource;
+    private Coroutine fadeOutMusic;
     public AudioSource ambienceAudioSource;
 
     private const string musicmutedKey = "musicmuted";
@@ -58,7 +59,8 @@ public class AudioManager : MonoBehaviour {
             ambienceAudioSource.volume = 0;
             return;
         }
-        StopCoroutine (FadeOutMusic ());
+        if (fadeOutMusic != null)
+            StopCoroutine (fadeOutMusic);
         musicAudioSource.DOFade (musicVolume, musicFadeInTime);
         // Play only when stopped, so fading in over running music doesn't restart the clip.
         if (musicAudioSource.isPlaying == false)
@@ -73,7 +75,7 @@ public class AudioManager : MonoBehaviour {
             ambienceAudioSource.volume = 0;
             return;
         }
-        StartCoroutine (FadeOutMusic ());
+        fadeOutMusic = StartCoroutine (FadeOutMusic ());
     }
 
     IEnumerator FadeOutMusic ()

@@ -19,7 +19,8 @@ public class AudioSourcePoolManager : MonoBehaviour {
         {
             Destroy (gameObject);
         }
-        Instance = this;
+        else
+            Instance = this;
         StartPool ();
     }
 

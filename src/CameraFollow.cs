@@ -88,6 +88,7 @@ public class CameraFollow : MonoBehaviour {
             .SetId ("gray");
         TileManager.Instance.GrayInTiles (2);
         yield return new WaitForSeconds (2);
+        grayscaleOut = false;
         StartCoroutine (GrayScaleBounce ());
     }
 

@@ -10,7 +10,8 @@ public class DiamondParticleController : MonoBehaviour {
         {
             Destroy (gameObject);
         }
-        Instance = this;
+        else
+            Instance = this;
         particles = GetComponent<ParticleSystem> ();
     }
 

@@ -46,9 +46,11 @@ public class FreeGiftButton : MonoBehaviour {
 
         SfxManager.Instance.PlayUnlockBall();
 		SoomlaStart.AddDiamonds(diamondsAmount);
-        StartCoroutine(FindObjectOfType<GuiController>().ShowMessage(string.Format("+{0} {1}", diamondsAmount, SoomlaStart.languageManager.GetTextValue("XDiamonds").ToUpper())));
+        // The message runs on the GuiController, so deactivating this GameObject stops only the
+        // timer.
+        GuiController gui = FindObjectOfType<GuiController>();
+        gui.StartCoroutine(gui.ShowMessage(string.Format("+{0} {1}", diamondsAmount, SoomlaStart.languageManager.GetTextValue("XDiamonds").ToUpper())));
 
-        // Deactivating the GameObject also stops the timer coroutine.
         if (GetComponent<PromoButton>() != null)
             GetComponent<PromoButton>().Hide();
         else

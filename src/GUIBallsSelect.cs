@@ -98,8 +98,7 @@ public class GUIBallsSelect : MonoBehaviour
 		if (this.currentBallID == "ball2")
 		{
 			this.Facebook();
-			// The item is given again a second later through Invoke, after Facebook has already
-			// given it once.
+			// A second later UnlockFacebookBall gives the item only if Facebook has not already.
 			base.Invoke("UnlockFacebookBall", 1f);
 			return;
 		}
@@ -130,7 +129,8 @@ public class GUIBallsSelect : MonoBehaviour
 	}
 	private void UnlockFacebookBall()
 	{
-		Economy.GiveItem("ball2", 1);
+		if (Economy.GetItemBalance("ball2") == 0)
+			Economy.GiveItem("ball2", 1);
 	}
 	private void MoveTo(string ballID, float time)
 	{

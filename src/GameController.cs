@@ -40,9 +40,8 @@ public class GameController : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
-		// Instance is assigned even when a duplicate was just destroyed, so the newest controller
-		// always wins.
-		GameController.Instance = this;
+		else
+			GameController.Instance = this;
 	}
 	private void Start()
 	{

@@ -570,6 +570,7 @@ public class GuiController : MonoBehaviour
         tex.ReadPixels(new Rect(0, Screen.height / 8, tex.width, tex.height), 0, 0, false);
         tex.Apply();
         File.WriteAllBytes(Application.persistentDataPath + "/" + FILE_NAME, tex.EncodeToPNG());
+        Destroy(tex);
 
 
         ScreenShotGUI.SetActive(false);

@@ -9,7 +9,7 @@ public class IconFont : MonoBehaviour
     {
         text = GetComponent<Text>();
         // Sets the icon glyph from a fixed string on start.
-        text.text = "&#xe601";
+        text.text = "\ue601";
     }
 
     void Update()

@@ -13,19 +13,21 @@ public class PointsTextController : MonoBehaviour {
     public static PointsTextController Instance { get; private set; }
 
     private float height;
+    private Coroutine[] moves;
 
     void Awake()
     {
-        // A second instance destroys its GameObject, but the line after still makes it the
-        // Instance.
+        // A second instance destroys its GameObject and leaves the first as the Instance.
         if (Instance != null && Instance != this) 
         {
             Destroy(gameObject);
         }
-        Instance = this;
+        else
+            Instance = this;
 
         // Rise height is 20% of screen height, e.g. 384 px on a 1920 px screen.
         height = Screen.height * 0.2f;
+        moves = new Coroutine[textObjects.Length];
         SetupTexts();
     }
 
@@ -37,7 +39,11 @@ public class PointsTextController : MonoBehaviour {
         {
             currentText = 0;
         }
-        StartCoroutine(PointsTextMove(textObjects[currentText]));
+        // A text still moving from its last use has that move stopped, so it cannot fade or park
+        // the new one.
+        if (moves[currentText] != null)
+            StopCoroutine(moves[currentText]);
+        moves[currentText] = StartCoroutine(PointsTextMove(textObjects[currentText]));
     }
 
     IEnumerator PointsTextMove(GameObject textObject)

@@ -15,6 +15,6 @@ public class ShareIcon : MonoBehaviour
 		// Requires an Image on this GameObject; without one img is null and the next line throws.
 		img = gameObject.GetComponent<Image>();
 
-		img.sprite = androidShare;
+		img.sprite = Application.platform == RuntimePlatform.IPhonePlayer ? iosShare : androidShare;
 	}
 }

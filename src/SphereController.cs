@@ -58,8 +58,8 @@ public class SphereController : MonoBehaviour
         {
             Destroy(this.gameObject);
         }
-
-        Instance = this;
+        else
+            Instance = this;
         foreach (var item in splashParticles)
         {
             item.Stop();

@@ -50,13 +50,14 @@ public class TileManager : MonoBehaviour
 
     private void Awake()
     {
-        // A duplicate destroys its GameObject but still overwrites Instance and runs setup, so the
-        // newest instance wins.
+        // A duplicate destroys its GameObject and leaves the first as the Instance, but still runs
+        // setup.
         if (Instance != null && Instance != this)
         {
             Destroy(gameObject);
         }
-        Instance = this;
+        else
+            Instance = this;
         StartPool();
         RandomLowTiles();
         // The queue must exist before Start enqueues the opening turns.
@@ -391,14 +392,19 @@ public class TileManager : MonoBehaviour
         }
 
         // If every neighbour failed the strict test, the fallback only asks for 10 clear units
-        // straight ahead; if even that finds nothing, available stays empty and available[i] below
-        // throws.
+        // straight ahead; if even that finds nothing, the collider is restored and no tile is
+        // placed.
         if (available.Count <= 0)
         {
             if (!Physics.Raycast(currentT.transform.position + Vector3.left, Vector3.left, 10)) available.Add(1);
             if (!Physics.Raycast(currentT.transform.position + Vector3.forward, Vector3.forward, 10)) available.Add(2);
             if (!Physics.Raycast(currentT.transform.position + Vector3.right, Vector3.right, 10)) available.Add(3);
             if (!Physics.Raycast(currentT.transform.position + Vector3.back, Vector3.back, 10)) available.Add(4);
+        }
+        if (available.Count == 0)
+        {
+            currentT.myBoxCollider.enabled = true;
+            return;
         }
 
         int i = Random.Range(0, available.Count);
@@ -442,15 +448,11 @@ public class TileManager : MonoBehaviour
         // tiles are ever on the path at once.
         currentTile++;
         if (currentTile >= tilesAmount) currentTile = 0;
-        // A still-active tile here is the oldest on the path; it is hidden before reuse and
-        // NextNewAlg then runs from tileControllers[currentTile], which at this point is that
-        // just-hidden tile.
+        // A still-active tile here is the oldest on the path; it is hidden and reused for this
+        // placement.
         if (tileControllers[currentTile].gameObject.activeSelf) 
         {
             tileControllers[currentTile].gameObject.SetActive(false);
-            // NextNewAlg itself calls PutTileFromBottom and so Next again, advancing currentTile
-            // before this call returns; callers must not assume currentTile moved by exactly one.
-            NextNewAlg();
         }
         return tileControllers[currentTile];
     }

@@ -253,9 +253,10 @@ namespace Game.Tests
                 particles = new GameObject("Particles").AddComponent<ParticleSystem>();
                 particles.Play();
                 particles.gameObject.AddComponent<DiamondParticleController>();
+                new GameObject("More").AddComponent<ParticleSystem>().gameObject.AddComponent<DiamondParticleController>();
             });
             Frame();
-            Assert.Equal("&#xe601", icon.text);
+            Assert.Equal("\ue601", icon.text);
             Assert.Same(android, share.sprite);
             Assert.False(particles.isPlaying);
             DiamondParticleController.Instance.StartParticles(new Vector3(1, 2, 3));

@@ -53,6 +53,10 @@ namespace Game.Tests
             AudioSource music = AudioManager.instance.GetComponent<AudioSource>();
             Assert.True(music.isPlaying);
             Assert.True(music.volume > .5f);
+            AudioManager.instance.StopMusic();
+            AudioManager.instance.PlayMusic();
+            Program.Wait(1.5f);
+            Assert.True(music.isPlaying);
             Assert.Equal(0, Camera.main.GetComponent<Grayscale>().bwBlend, 2);
             Color tile = Object.FindObjectOfType<TileController>().child.GetComponent<Renderer>().material.GetColor("_MainColor");
             Assert.Equal(TileManager.Instance.StandardTileColor.r, tile.r, 2);
@@ -107,6 +111,26 @@ namespace Game.Tests
                 grown.Add(TileManager.Instance.TileByNumber(18).transform.position);
             }
             Assert.Contains(new Vector3(0, 0, -3), grown);
+
+            Random.InitState(0);
+            Engine.LoadScene(1);
+            Program.Step();
+            for (int n = 0; n < 20; n++)
+                TileManager.Instance.NextNewAlg();
+            Assert.Equal(Enumerable.Range(8, 30), Object.FindObjectsOfType<TileController>().Select(t => t.tileNumber).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void ATileBoxedInOnEverySideGrowsNothingAndKeepsItsCollider()
+        {
+            StartGame();
+            TileManager tiles = TileManager.Instance;
+            tiles.TileByNumber(1).transform.position = new Vector3(1, 0, -1);
+            tiles.TileByNumber(2).transform.position = new Vector3(3, 0, -3);
+            tiles.TileByNumber(3).transform.position = new Vector3(1, 0, -5);
+            tiles.PutNextTile();
+            Assert.True(tiles.TileByNumber(17).myBoxCollider.enabled);
+            Assert.Null(tiles.TileByNumber(18));
         }
 
         [Fact]
@@ -156,6 +180,7 @@ namespace Game.Tests
         public void ADiamondOnThePathGivesFivePointsAndOneDiamond()
         {
             StartGame();
+            Engine.Build(() => new GameObject("PointsTexts").AddComponent<PointsTextController>().textObjects = new GameObject[0]);
             DiamondOn(0, 2).Show();
             Play();
             Program.Wait(1.2f);

@@ -65,6 +65,14 @@ namespace Game.Tests
             Assert.Contains("+75 DIAMONDS", Texts());
             double wait = (SoomlaStart.NextGiftTime() - DateTime.Now).TotalMinutes;
             Assert.InRange(wait, 7.9, 24);
+
+            Program.Wait(3);
+            SecurePlayerPrefs.SetString("next_gift_time", DateTime.Now.AddSeconds(-1).ToString("O"));
+            FreeGiftButton plain = null;
+            Engine.Build(() => (plain = new GameObject("Gift").AddComponent<FreeGiftButton>()).text = new GameObject("Timer").AddComponent<UnityEngine.UI.Text>());
+            plain.CollectGift();
+            Program.Wait(3.5f);
+            Assert.False(Find<UnityEngine.UI.Text>("Message").enabled);
         }
 
         [Fact]

@@ -34,6 +34,15 @@ namespace UnityEngine
                 Engine.destroyQueue.Add(obj);
         }
 
+        /// <summary>
+        /// An asset such as a texture is released at once.
+        /// </summary>
+        public static void Destroy(Object obj)
+        {
+            if (obj)
+                obj.destroyed = true;
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
