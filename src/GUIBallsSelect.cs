@@ -75,7 +75,7 @@ public class GUIBallsSelect : MonoBehaviour
 	{
 		// Subscribed in OnEnable and removed in OnDisable so a destroyed screen never receives
 		// balance events from the static Economy.
-		Economy.OnItemBalanceChanged += new Economy.ItemBalanceChanged(this.Economy_OnItemBalanceChanged);
+		Economy.OnItemBalanceChanged += this.Economy_OnItemBalanceChanged;
 	}
 	private void Economy_OnItemBalanceChanged(string itemID, int amount)
 	{
@@ -83,7 +83,7 @@ public class GUIBallsSelect : MonoBehaviour
 	}
 	private void OnDisable()
 	{
-		Economy.OnItemBalanceChanged -= new Economy.ItemBalanceChanged(this.Economy_OnItemBalanceChanged);
+		Economy.OnItemBalanceChanged -= this.Economy_OnItemBalanceChanged;
 	}
 	public void ButtonBallClick()
 	{
@@ -134,11 +134,10 @@ public class GUIBallsSelect : MonoBehaviour
 	}
 	private void MoveTo(string ballID, float time)
 	{
-		TileShop[] array = UnityEngine.Object.FindObjectsOfType<TileShop>();
-		TileShop[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		TileShop[] tileShops = UnityEngine.Object.FindObjectsOfType<TileShop>();
+		for (int i = 0; i < tileShops.Length; i++)
 		{
-			TileShop tileShop = array2[i];
+			TileShop tileShop = tileShops[i];
 			if (tileShop.ballID == ballID)
 			{
 				// Every tile with a matching ballID starts a tween; with duplicates the later
@@ -165,21 +164,20 @@ public class GUIBallsSelect : MonoBehaviour
 	}
 	public void BallUnlocked(string ballID)
 	{
-		TileShop[] array = UnityEngine.Object.FindObjectsOfType<TileShop>();
+		TileShop[] tileShops = UnityEngine.Object.FindObjectsOfType<TileShop>();
 		// If no tile matches, the camera moves to x = -1 and currentBallID keeps its previous
 		// value.
-		float y = -1f;
-		TileShop[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		float x = -1f;
+		for (int i = 0; i < tileShops.Length; i++)
 		{
-			TileShop tileShop = array2[i];
+			TileShop tileShop = tileShops[i];
 			if (tileShop.ballID == ballID)
 			{
 				this.currentBallID = ballID;
-				y = tileShop.transform.position.x;
+				x = tileShop.transform.position.x;
 			}
 		}
-		UnityEngine.Camera.main.transform.DOMoveX(y, 0.5f, false).SetEase(Ease.InOutCirc);
+		UnityEngine.Camera.main.transform.DOMoveX(x, 0.5f, false).SetEase(Ease.InOutCirc);
 		this.ButtonBallSetupCircle(ballID);
 	}
 	public void ButtonBallSetupCircle(string ballID)

@@ -66,7 +66,7 @@ public class GameServicesHeleper
 		{
 			return;
 		}
-		PlayGamesPlatform.Instance.Authenticate(new Action<bool>(GameServicesHeleper.HandleAction));
+		PlayGamesPlatform.Instance.Authenticate(GameServicesHeleper.HandleAction);
 		GameServicesHeleper.authTry = true;
 	}
 	private static void HandleAction(bool obj)
@@ -75,7 +75,7 @@ public class GameServicesHeleper
 	}
 	public static void Authenticate()
 	{
-		PlayGamesPlatform.Instance.Authenticate(new Action<bool>(GameServicesHeleper.HandleAction));
+		PlayGamesPlatform.Instance.Authenticate(GameServicesHeleper.HandleAction);
 	}
 	public static bool Authenticated()
 	{
@@ -91,7 +91,7 @@ public class GameServicesHeleper
 		// session.
 		if (SoomlaStart.GetBestScore() > GameServicesHeleper.score)
 		{
-			GameServicesHeleper.ReportBestScore((long)SoomlaStart.GetBestScore());
+			GameServicesHeleper.ReportBestScore(SoomlaStart.GetBestScore());
 			GameServicesHeleper.score = SoomlaStart.GetBestScore();
 		}
 	}

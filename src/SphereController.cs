@@ -42,7 +42,7 @@ public class SphereController : MonoBehaviour
             // Once points reach 20, speed eases to 1.444 times the start speed over 400 seconds,
             // for example from 5 to about 7.22. The flag stops later points from starting another
             // tween.
-            var p = DOTween.To(() => speed, (float pNewValue) => speed = pNewValue, startSpeed * 1.444f, 400);
+            DOTween.To(() => speed, (float pNewValue) => speed = pNewValue, startSpeed * 1.444f, 400);
         }
     }
 

@@ -483,14 +483,14 @@ public class TileManager : MonoBehaviour
             // to 2 units below the path.
             int x = UnityEngine.Random.Range(-50, 50);
             int z = UnityEngine.Random.Range(-50, 50);
-            GameObject newLowTile = Instantiate(lowTilePrefab, new Vector3(x, UnityEngine.Random.Range(-2f, -1f), z), Quaternion.identity);
+            Instantiate(lowTilePrefab, new Vector3(x, UnityEngine.Random.Range(-2f, -1f), z), Quaternion.identity);
         }
 
         for (int i = 0; i < lowTiles2Count; i++)
         {
             int x = UnityEngine.Random.Range(-50, 50);
             int z = UnityEngine.Random.Range(-50, 50);
-            GameObject newLowTile = Instantiate(lowTile2Prefab, new Vector3(x, UnityEngine.Random.Range(-2f, -1f), z), Quaternion.identity);
+            Instantiate(lowTile2Prefab, new Vector3(x, UnityEngine.Random.Range(-2f, -1f), z), Quaternion.identity);
         }
     }
 
