@@ -27,35 +27,35 @@ public class GUIBallsSelect : MonoBehaviour
 	}
 	private void GUIFadeOut()
 	{
-		Text[] componentsInChildren = base.GetComponentsInChildren<Text>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Text[] texts = base.GetComponentsInChildren<Text>();
+		for (int i = 0; i < texts.Length; i++)
 		{
-			Text text = componentsInChildren[i];
+			Text text = texts[i];
 			text.CrossFadeAlpha(0f, 0.2f, false);
 		}
-		Image[] componentsInChildren2 = base.GetComponentsInChildren<Image>();
-		for (int j = 0; j < componentsInChildren2.Length; j++)
+		Image[] images = base.GetComponentsInChildren<Image>();
+		for (int j = 0; j < images.Length; j++)
 		{
-			Image image = componentsInChildren2[j];
+			Image image = images[j];
 			image.CrossFadeAlpha(0f, 0.2f, false);
 		}
 	}
 	private void Start()
 	{
 		UnityEngine.Object.FindObjectOfType<AdsManager>().HideTelbetorSquare();
-		Text[] componentsInChildren = base.GetComponentsInChildren<Text>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Text[] texts = base.GetComponentsInChildren<Text>();
+		for (int i = 0; i < texts.Length; i++)
 		{
-			Text text = componentsInChildren[i];
+			Text text = texts[i];
 			// Alpha is forced to zero instantly first so the one-second fade-in always starts from
 			// fully transparent.
 			text.CrossFadeAlpha(0f, 0f, false);
 			text.CrossFadeAlpha(1f, 1f, false);
 		}
-		Image[] componentsInChildren2 = base.GetComponentsInChildren<Image>();
-		for (int j = 0; j < componentsInChildren2.Length; j++)
+		Image[] images = base.GetComponentsInChildren<Image>();
+		for (int j = 0; j < images.Length; j++)
 		{
-			Image image = componentsInChildren2[j];
+			Image image = images[j];
 			image.CrossFadeAlpha(0f, 0f, false);
 			image.CrossFadeAlpha(1f, 1f, false);
 		}
@@ -148,16 +148,16 @@ public class GUIBallsSelect : MonoBehaviour
 	}
 	public void BackToMainScene()
 	{
-		Text[] componentsInChildren = base.GetComponentsInChildren<Text>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Text[] texts = base.GetComponentsInChildren<Text>();
+		for (int i = 0; i < texts.Length; i++)
 		{
-			Text text = componentsInChildren[i];
+			Text text = texts[i];
 			text.CrossFadeAlpha(0f, 0.2f, false);
 		}
-		Image[] componentsInChildren2 = base.GetComponentsInChildren<Image>();
-		for (int j = 0; j < componentsInChildren2.Length; j++)
+		Image[] images = base.GetComponentsInChildren<Image>();
+		for (int j = 0; j < images.Length; j++)
 		{
-			Image image = componentsInChildren2[j];
+			Image image = images[j];
 			image.CrossFadeAlpha(0f, 0.2f, false);
 		}
 		base.StartCoroutine(this.LoadMainSceneCoroutine());

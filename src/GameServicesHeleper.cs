@@ -69,9 +69,9 @@ public class GameServicesHeleper
 		PlayGamesPlatform.Instance.Authenticate(GameServicesHeleper.HandleAction);
 		GameServicesHeleper.authTry = true;
 	}
-	private static void HandleAction(bool obj)
+	private static void HandleAction(bool success)
 	{
-		GameServicesHeleper.socialLogged = obj;
+		GameServicesHeleper.socialLogged = success;
 	}
 	public static void Authenticate()
 	{

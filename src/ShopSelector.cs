@@ -20,7 +20,7 @@ public class ShopSelector : MonoBehaviour {
 		}
 
 
-		string cs = SoomlaStart.GetCurrentSkinD ();
+		string cs = SoomlaStart.GetCurrentSkinID ();
 
 		if (SoomlaStart.randomUnlock && Economy.CanRandomUnlock()) {
 			//wywolano z losowym odblokowaniem (skin1 button in load scene)

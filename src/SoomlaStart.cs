@@ -146,7 +146,7 @@ public class SoomlaStart : MonoBehaviour
         currentSkinID = LORVIVIO.Economy.Economy.GetEquippedItemID();
     }
 
-    public static string GetCurrentSkinD()
+    public static string GetCurrentSkinID()
     {
         // Falls back to the default skin while no ID is cached.
         return string.IsNullOrEmpty(currentSkinID) ? "ball1" : currentSkinID;
@@ -256,7 +256,7 @@ public class SoomlaStart : MonoBehaviour
         SecPlayerPrefs.SecurePlayerPrefs.SetInt(BEST_SCORE_KEY, score);
     }
 
-    public static void AdGamePlayed()
+    public static void AddGamePlayed()
     {
         int gamesPlayed = GetGamesPlayed() + 1;
 

@@ -68,7 +68,7 @@ public class SphereController : MonoBehaviour
 
         // Material is loaded by skin ID from Resources/Balls, so each skin needs a material with
         // exactly that name.
-        Material mat = Resources.Load<Material>("Balls/" + SoomlaStart.GetCurrentSkinD());
+        Material mat = Resources.Load<Material>("Balls/" + SoomlaStart.GetCurrentSkinID());
 
         this.GetComponent<Renderer>().material = mat;
 

@@ -494,10 +494,10 @@ public class TileManager : MonoBehaviour
         }
     }
 
-    public int GetTileNumber(int x, int y)
+    public int GetTileNumber(int x, int z)
     {
-        var last = tileControllers.Where(t => t.x == x && t.z == y && t.gameObject.activeSelf).FirstOrDefault();
-        // Returns 0 when no tile on the path sits at (x, y); since real numbers start at 1, 0 means
+        var last = tileControllers.Where(t => t.x == x && t.z == z && t.gameObject.activeSelf).FirstOrDefault();
+        // Returns 0 when no tile on the path sits at (x, z); since real numbers start at 1, 0 means
         // empty.
         if (last == null) return 0;
         return last.tileNumber;

@@ -76,7 +76,7 @@ public class TileShop : MonoBehaviour
 			// unlock sound; the call from Awake sets the final colours at once.
 			float grayscale = 1.0f;
 			
-			DOTween.To(()=> grayscale, DooTwennGrayscaleSetter, 0.0f, 1.0f).SetEase(Ease.InOutQuad);
+			DOTween.To(()=> grayscale, DOTweenGrayscaleSetter, 0.0f, 1.0f).SetEase(Ease.InOutQuad);
 			DOTween.To(()=> tile.GetComponent<Renderer>().material.GetColor("_MainColor"), (Color pNewValue)=> 
 			           {
 				tile.GetComponent<Renderer>().material.SetColor("_MainColor", pNewValue);
@@ -98,7 +98,7 @@ public class TileShop : MonoBehaviour
 	}
 
 
-	void DooTwennGrayscaleSetter(float x)
+	void DOTweenGrayscaleSetter(float x)
 	{
 		sphere.GetComponent<Renderer>().material.SetFloat("_Grayscale", x);
 	}

@@ -19,7 +19,7 @@ namespace Game.Tests
             Assert.Equal(1, SoomlaStart.GetGameBootups());
             Assert.Equal(1, Economy.GetItemBalance("ball1"));
             Assert.True(Economy.IsItemEquipped("ball1"));
-            Assert.Equal("ball1", SoomlaStart.GetCurrentSkinD());
+            Assert.Equal("ball1", SoomlaStart.GetCurrentSkinID());
             double wait = (SoomlaStart.NextGiftTime() - DateTime.Now).TotalSeconds;
             Assert.InRange(wait, 170, 181);
             Assert.Equal("best", SoomlaStart.languageManager.GetTextValue("Best"));
