@@ -304,7 +304,7 @@ public class SoomlaStart : MonoBehaviour
         if (!SecPlayerPrefs.SecurePlayerPrefs.HasKey(NEXT_GIFT_TIME_KEY))
             SetUpFirstGift();
 
-        DateTime nextGiftTime = DateTime.Now.AddMinutes(15);
+        DateTime nextGiftTime = DateTime.Now.AddMinutes(freeGiftInterval);
 
         string giftTimeString = "";
         try
